@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+
+namespace UctoFoD
+{
+    public class Validation
+    {
+        /// <summary>
+        /// Kontroluje na základě filtru, zda se jedná o povolenou příponu otevíraného vstupu.
+        /// </summary>
+        /// <param name="filename">Název souboru přídavného modulu</param>
+        /// <param name="mask">Maska/filter dialogu</param>
+        public bool ValidateInputFile(string filename, string mask)
+        {
+            bool result=false;
+            List<string> exts = new List<string>();
+            // Reads the filter as Name|Extension pairs; "Text (*.txt)|*.txt|All|*.*" gives "*.txt"
+            // and "*.*".
+            Regex regex = new Regex(@"(?<Name>[^|]*)\|(?<Extension>[^|]*)\|?");
+            MatchCollection matches = regex.Matches(mask);
+
+            foreach (Match match in matches)
+            {
+                exts.Add(match.Groups["Extension"].Value);
+
+                // A pattern containing "*.*" accepts any file at once.
+                if (match.Groups["Extension"].Value.Contains("*.*"))
+                    return true;
+            }
+
+            FileInfo info = new FileInfo(filename);
+            var starChar="*";
+
+            // Only exact single patterns match: "*.txt" matches a.TXT, but a combined
+            // "*.txt;*.csv" matches neither.
+            string ext = exts.Find(f => f == starChar + info.Extension.ToLower().Trim());
+            result = (ext != null) ? true : false;
+
+            return result;
+        }
+    }
+}
