@@ -19,6 +19,8 @@ namespace UctoFoD
 
         public string[] SelectedPath { get; set; }
 
+        public SetupConfiguration Setup { get { return setup; } }
+
         public DialogHelper()
         {
             DEFAULT_MASK = "Všechny soubory (*.*)|*.*";
@@ -29,15 +31,13 @@ namespace UctoFoD
             /* Třída obstarávající typ dialogu z vlastní konfigurace */
             try
             {
-                // If reading the configuration fails, setup stays null, and the return below then
-                // throws NullReferenceException.
                 setup = new SetupConfiguration();
             }
             catch (Exception ex)
             {
-                // Showing the error also saves an empty result using setup, which is still null at
-                // this point.
+                // Bez konfigurace se prázdný výsledek uloží do výchozího UctoFoD.TXT a program končí.
                 SendErrorMessage(ex, new FileLogger());
+                Environment.Exit(1);
             }
             //predpoklad: DialogType je base dialog (FileOpenDialog=0)
             return setup.DialogType;
@@ -247,7 +247,7 @@ namespace UctoFoD
             logger.WriteLog(ex, null);
 
             //varianta u vyvolání chyby uložit prázdný název
-            SaveEmptyPath(setup.OutputFileName);
+            SaveEmptyPath(setup != null ? setup.OutputFileName : null);
         }
 
         /// <summary>

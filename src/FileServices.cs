@@ -70,8 +70,8 @@ namespace UctoFoD
         public static bool IsDirectoryValid(string path)
         {
             // For a bare file name GetDirectoryName returns an empty string, Directory.Exists is
-            // false, and the default file is used.
-            var directory = Path.GetDirectoryName(path);
+            // false, and the default file is used; an empty path (output unset) gives null, as null does.
+            var directory = string.IsNullOrEmpty(path) ? null : Path.GetDirectoryName(path);
             bool exist=Directory.Exists(directory);
             return exist;
         }

@@ -23,7 +23,8 @@ namespace UctoFoD
 
             foreach (Match match in matches)
             {
-                exts.Add(match.Groups["Extension"].Value);
+                // "*.p12;*.pfx" gives both patterns, lower-cased as the file's extension is.
+                exts.AddRange(match.Groups["Extension"].Value.ToLower().Split(';'));
 
                 // A pattern containing "*.*" accepts any file at once.
                 if (match.Groups["Extension"].Value.Contains("*.*"))
@@ -33,9 +34,7 @@ namespace UctoFoD
             FileInfo info = new FileInfo(filename);
             var starChar="*";
 
-            // Only exact single patterns match: "*.txt" matches a.TXT, but a combined
-            // "*.txt;*.csv" matches neither.
-            string ext = exts.Find(f => f == starChar + info.Extension.ToLower().Trim());
+            string ext = exts.Find(f => f.Trim() == starChar + info.Extension.ToLower().Trim());
             result = (ext != null) ? true : false;
 
             return result;
