@@ -50,7 +50,7 @@ unsigned int GetShortPathNameW(const char *path, char *out, unsigned int size)
         return 0;
     while (*p) {
         n = strcspn(p, "/");
-        if (n >= sizeof part || r + n + 16 >= sizeof result)
+        if (n >= sizeof part || r + n + 24 >= sizeof result)
             return 0;
         memcpy(part, p, n);
         part[n] = 0;
