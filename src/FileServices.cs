@@ -160,21 +160,27 @@ namespace UctoFoD
                 System.Threading.Thread.Sleep(300);
             }
             
-            // The result is cut off at 255 characters, and the return value of GetShortPathName is
-            // not checked.
+            // A short path longer than the buffer is asked for again in the size returned; when the
+            // call fails (0), the path is written as it is.
             StringBuilder shortPath = new StringBuilder(255);
 
-            GetShortPathName(input, shortPath, shortPath.Capacity);
+            int length = GetShortPathName(input, shortPath, shortPath.Capacity);
+            if (length > shortPath.Capacity)
+            {
+                shortPath.Capacity = length;
+                length = GetShortPathName(input, shortPath, shortPath.Capacity);
+            }
+            string result = (length == 0) ? input : shortPath.ToString();
             if (IsTemp)
             {   
                 DeleteFile(input);
                 //čas nutný, aby vřele stihl data vymazat
                 System.Threading.Thread.Sleep(300);
                 // The marker is put back so the output still flags the file as new.
-                return string.Format("{0}{1}", PREFIX_NEW_FILE, shortPath.ToString());
+                return string.Format("{0}{1}", PREFIX_NEW_FILE, result);
             }
 
-            return shortPath.ToString();
+            return result;
         }
         
         /// <summary>
