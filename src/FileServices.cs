@@ -112,7 +112,7 @@ namespace UctoFoD
                     {
                         // In file mode, a path that does not exist is prefixed with the marker,
                         // for example C:\Data\new.txt becomes #C:\Data\new.txt.
-                        if (!File.Exists(filePath) && filePath != " ")
+                        if (!File.Exists(filePath) && filePath != EMPTY_RESULT)
                             text = string.Format("{0}{1}", PREFIX_NEW_FILE, filePath);
                         else
                             text = filePath;
@@ -248,7 +248,7 @@ namespace UctoFoD
                 // The empty-result placeholder is passed through unchanged, because GetAttributes
                 // would fail on it.
                 if (filename == EMPTY_RESULT)
-                    return directory = filename;
+                    return filename;
 
                 // GetAttributes throws when the path does not exist, so in folder mode every entry
                 // must already exist.
