@@ -72,8 +72,7 @@ namespace UctoFoD
             // For a bare file name GetDirectoryName returns an empty string, Directory.Exists is
             // false, and the default file is used; an empty path (output unset) gives null, as null does.
             var directory = string.IsNullOrEmpty(path) ? null : Path.GetDirectoryName(path);
-            bool exist=Directory.Exists(directory);
-            return exist;
+            return Directory.Exists(directory);
         }
 
         /// <summary>

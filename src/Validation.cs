@@ -14,7 +14,6 @@ namespace UctoFoD
         /// <param name="mask">Maska/filter dialogu</param>
         public bool ValidateInputFile(string filename, string mask)
         {
-            bool result=false;
             List<string> exts = new List<string>();
             // Reads the filter as Name|Extension pairs; "Text (*.txt)|*.txt|All|*.*" gives "*.txt"
             // and "*.*".
@@ -35,9 +34,7 @@ namespace UctoFoD
             var starChar="*";
 
             string ext = exts.Find(f => f.Trim() == starChar + info.Extension.ToLower().Trim());
-            result = (ext != null) ? true : false;
-
-            return result;
+            return ext != null;
         }
     }
 }
