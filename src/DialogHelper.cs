@@ -13,7 +13,7 @@ namespace UctoFoD
         private string DEFAULT_MASK;
 
         /// <summary>
-        /// Set only after the dialog and the output write have both succeeded.
+        /// Set after the dialog has run and its result, or the empty result on cancel, is written.
         /// </summary>
         public bool IsFolder;
 
